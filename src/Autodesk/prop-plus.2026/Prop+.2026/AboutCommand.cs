@@ -1,0 +1,29 @@
+using System.Windows.Interop;
+using System.Windows;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
+
+namespace Prop_plus
+{
+    [Transaction(TransactionMode.ReadOnly)]
+    class AboutCommand : IExternalCommand
+    {
+        public Result Execute( ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            UIApplication uiapp = commandData.Application;
+            UIDocument uidoc = uiapp.ActiveUIDocument;
+            Document doc = uidoc.Document;
+            var dockablePane = DockablePaneProvider.m_dockableWindow;
+            if(dockablePane != null) 
+            {
+                var aboutUC = new AboutUC();
+                dockablePane.SetContent(ContentType.About, null);
+            }
+            
+            
+            return Result.Succeeded;
+        }
+    }
+}

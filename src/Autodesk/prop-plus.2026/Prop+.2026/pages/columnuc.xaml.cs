@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.IFC;
+using Autodesk.Revit.UI;
+
+
+namespace Prop_plus
+{
+    /// <summary>
+    /// Interaction logic for ColumnUC.xaml
+    /// </summary>
+    public partial class ColumnUC : UserControl
+    {
+        Dictionary<string, string> values = new Dictionary<string,string>();
+        public string asText = "";
+
+        public ColumnUC(FamilyInstance column, int index)
+        {
+            UIApplication app = ElementsControl.uiapp;
+            UIDocument uidoc = app.ActiveUIDocument;
+
+            values["id"] = column.Id.ToString();            
+            values["length"] = Utils.ToM(column.get_Parameter(BuiltInParameter.INSTANCE_LENGTH_PARAM).AsDouble()).ToString("0.000 m");
+            values["comment"] = column.get_Parameter(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).AsValueString();
+            values["identifiant"] = column.get_Parameter(BuiltInParameter.ALL_MODEL_MARK).AsValueString();
+
+            ElementsControl.AddValue("column_count", 1);
+
+            InitializeComponent();
+
+            this.title.Text = Utils.Up(I18N.t("column")) + " #" + (index + 1).ToString();
+            this.title.Background = Autodesk.Revit.UI.UIThemeManager.CurrentTheme == UITheme.Dark ? Settings.HeaderBackgroundDark : Settings.HeaderBackgroundLight;
+            
+            paperclipButton.ApplyTemplate();
+            if (paperclipButton.Template.FindName("buttonIcone", paperclipButton) is System.Windows.Controls.Image iconeImage)
+            {
+                iconeImage.Source = Autodesk.Revit.UI.UIThemeManager.CurrentTheme == UITheme.Dark
+                    ? new System.Windows.Media.Imaging.BitmapImage(new Uri(Utils.GetPath("Resources\\paper_clip_16.png")))
+                    : new System.Windows.Media.Imaging.BitmapImage(new Uri(Utils.GetPath("Resources\\paper_clip_light_16.png")));
+                iconeImage.Width = 16;
+                iconeImage.Height = 16;
+                iconeImage.Stretch = System.Windows.Media.Stretch.Uniform;
+                iconeImage.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
+                iconeImage.Margin = new Thickness(0, -10, 10, 0);
+            }
+            paperclipButton.Background = Autodesk.Revit.UI.UIThemeManager.CurrentTheme == UITheme.Dark ? Settings.HeaderBackgroundDark : Settings.HeaderBackgroundLight;
+            paperclipButton.BorderThickness = new Thickness(0);
+
+            int i=0;
+            foreach (KeyValuePair<string, string> entry in values)
+            {
+                RowDefinition rowDefinition = new RowDefinition();
+                rowDefinition.Height = new GridLength(20);
+                this.valuesContainer.RowDefinitions.Add(rowDefinition);
+                
+                TextBlock textblock1 = new TextBlock();
+                textblock1.Text = Utils.Up(I18N.t(entry.Key));
+                System.Windows.Controls.Grid.SetRow(textblock1, i);
+                this.valuesContainer.Children.Add(textblock1);
+                
+                TextBlock textBlock2 = new TextBlock();
+                if (entry.Key == "id")
+                {
+                    Hyperlink link = new Hyperlink();
+                    link.Inlines.Add(entry.Value);
+                    long.TryParse(entry.Value, out long id);
+                    link.Click += (sender, e) => uidoc.Selection.SetElementIds(new List<ElementId>
+                    {
+                        new ElementId(long.Parse(entry.Value))
+                    });
+                    link.Foreground = Settings.Link;
+                    textBlock2.Inlines.Add(link);
+                }
+                else
+                {
+                    textBlock2.Text = entry.Value;
+                }
+
+                System.Windows.Controls.Grid.SetRow(textBlock2, i);
+                System.Windows.Controls.Grid.SetColumn(textBlock2, 1);
+                this.valuesContainer.Children.Add(textBlock2);
+
+                string[] splitted = entry.Value != null ? entry.Value.Split(' ') : [""];
+                if (splitted.Length > 1)
+                {
+                    this.asText += $"{Utils.Up(I18N.t(entry.Key))}\t{splitted[0]}\t{splitted[1]}\n";
+                } else
+                {
+                    this.asText += $"{Utils.Up(I18N.t(entry.Key))}\t{splitted[0]}\n";
+                }
+                
+                i++;
+            }
+
+            RowDefinition rowDefinition2 = new RowDefinition();
+            rowDefinition2.Height = GridLength.Auto;
+            this.valuesContainer.RowDefinitions.Add(rowDefinition2);
+            MaterialUC materialUC = new MaterialUC(column);
+            System.Windows.Controls.Grid.SetRow(materialUC, i+1);
+            System.Windows.Controls.Grid.SetColumnSpan(materialUC, 2);
+            this.valuesContainer.Children.Add(materialUC);
+
+            this.asText += materialUC.GetAsText();
+        }
+
+        void Copy(object sender, RoutedEventArgs e)
+        {
+            ElementsControl.CopyToClipboard(this.asText);
+        }
+    }
+}
