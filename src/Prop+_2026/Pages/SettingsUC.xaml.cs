@@ -113,7 +113,7 @@ namespace Prop_plus
                 Persistence.Save(save);
             }
 
-            DockablePaneProvider.m_dockableWindow.SetContent(ContentType.Default);
+            DockablePaneProvider.m_dockableWindow.SetContent(ContentType.Default, null);
         }
     }
 }

@@ -12,6 +12,7 @@ using System.Windows;
 using System.Printing.Interop;
 using Autodesk.Revit.DB.Structure;
 using Prop_plus;
+using SelectionChangedEventArgs = Autodesk.Revit.UI.Events.SelectionChangedEventArgs;
 
 namespace Prop_plus
 {
