@@ -30,7 +30,7 @@ namespace Prop_plus
             {
                 RibbonPanel panel = application.CreateRibbonPanel(tabName, panelName);
 
-                PushButtonData button = new PushButtonData("Button1", I18N.t("open_close"), assembly, "Prop_plus.AppCommand");
+                PushButtonData button = new PushButtonData("open_close", I18N.t("open_close"), assembly, "Prop_plus.AppCommand");
                 button.ToolTip = I18N.t("open_close_tooltip");
 
                 if (theme == Autodesk.Revit.UI.UITheme.Dark)

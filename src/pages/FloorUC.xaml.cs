@@ -31,7 +31,7 @@ namespace Prop_plus
             List<Opening> openings = utilsFindOpenings.GetOpenings(floor);
             foreach (var o in openings)
             {
-                if (o.area > 2)
+                if (Utils.ToM2(o.area) > 2)
                 {
                     bigOpenings.Add(o);
                     bigOpeningsPerimeterSum += o.perimeter * height;

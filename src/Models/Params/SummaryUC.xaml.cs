@@ -11,6 +11,7 @@ namespace Prop_plus
     public static string summaryAsText { get; set; }
     public SummaryUC()
         {
+        summaryAsText = "";
         List<string> cats = Persistence.GetValues()["CATS"].Split(",").ToList();
         InitializeComponent();
         int line = 0;
@@ -150,7 +151,7 @@ namespace Prop_plus
         Dictionary<string, double> values = new Dictionary<string, double>();
         foreach (var name in ElementsControl.values)
         {
-            if (name.Key.StartsWith(prefix))
+            if (name.Key.StartsWith(prefix + "_"))
             {
                 string key = name.Key;
                 values[key] = name.Value;
