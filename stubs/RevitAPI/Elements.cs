@@ -26,7 +26,7 @@ namespace Autodesk.Revit.DB
     {
         public ElementId(long id) { Value = id; }
         public ElementId(BuiltInCategory category) { Value = (long)category; }
-        public long Value { get; }
+        internal long Value { get; }
         public int CompareTo(ElementId other) => Value.CompareTo(other.Value);
         public override bool Equals(object obj) => obj is ElementId other && other.Value == Value;
         public override int GetHashCode() => Value.GetHashCode();
