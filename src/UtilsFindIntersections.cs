@@ -178,7 +178,7 @@ namespace Prop_plus
             };
 
             //Définition de la hauteur d'extrusion de la forme de base 2D créée
-            double height = boundingBox.Max.Z - boundingBox.Min.Z;
+            double height = boundingBox.Max.Z - boundingBox.Min.Z + 2 * padding;
 
             //Création du cycle de courbes à extruder
             CurveLoop curveLoop = CurveLoop.Create(curves);

@@ -155,7 +155,7 @@ namespace Prop_plus
             double thickness = wallFoundation.Document.GetElement(typeId).get_Parameter(BuiltInParameter.STRUCTURAL_FOUNDATION_WIDTH).AsDouble();
             double length = wallFoundation.get_Parameter(BuiltInParameter.STRUCTURAL_FOUNDATION_LENGTH).AsDouble();
             double height = wallFoundation.get_Parameter(BuiltInParameter.STRUCTURAL_FOUNDATION_HEIGHT).AsDouble();
-            double perimeter = 2 * (length + height);
+            double perimeter = 2 * (length + thickness);
             values["foundation_type"] = I18N.t("wall_foundation");
             values["thickness"] = Utils.ToM(thickness).ToString("0.000 m");
             values["perimeter"] = Utils.ToM(perimeter).ToString("0.000 m");
@@ -163,7 +163,7 @@ namespace Prop_plus
             
             values["surface"] = Utils.ToM2(wallFoundation.get_Parameter(BuiltInParameter.HOST_AREA_COMPUTED).AsDouble()).ToString("0.000 m2");
             values["volume"] = Utils.ToM3(wallFoundation.get_Parameter(BuiltInParameter.HOST_VOLUME_COMPUTED).AsDouble()).ToString("0.000 m3");
-            values["vertical_surfaces_area"] = Utils.ToM2(perimeter * thickness).ToString("0.000 m2");
+            values["vertical_surfaces_area"] = Utils.ToM2(perimeter * height).ToString("0.000 m2");
             ElementsControl.AddValue("wallfoundation_count", 1);
             ElementsControl.AddValue("wallfoundation_total_area", wallFoundation.get_Parameter(BuiltInParameter.HOST_AREA_COMPUTED).AsDouble());
             ElementsControl.AddValue("wallfoundation_total_volume", wallFoundation.get_Parameter(BuiltInParameter.HOST_VOLUME_COMPUTED).AsDouble());

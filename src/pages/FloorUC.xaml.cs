@@ -119,10 +119,10 @@ namespace Prop_plus
                 valuesContainer.Children.Add(secondColValue);
 
                 string[] parts = entry.Value != null ? entry.Value.Split(' ') : new string[] { "" };
-                if (parts.Length > 1)
+                if (parts.Length == 2)
                     asText += $"{Utils.Up(I18N.t(entry.Key))}\t{parts[0]}\t{parts[1]}\n";
                 else
-                    asText += Utils.Up(I18N.t(entry.Key)) + "\t" + parts[0] + "\n";
+                    asText += Utils.Up(I18N.t(entry.Key)) + "\t" + string.Join(" ", parts) + "\n";
 
                 row += 1;
             }

@@ -130,13 +130,13 @@ namespace Prop_plus
                 valuesContainer.Children.Add(valueTextBlock);
 
                 string[] values = entry.Value != null ? entry.Value.Split(' ') : [""];
-                if (values.Length > 1)
+                if (values.Length == 2)
                 {
                     asText += $"{Utils.Up(I18N.t(entry.Key))}\t{values[0]}\t{values[1]}\n";
                 }
                 else
                 {
-                    asText += $"{Utils.Up(I18N.t(entry.Key))}\t{values[0]}\n";
+                    asText += $"{Utils.Up(I18N.t(entry.Key))}\t{string.Join(" ", values)}\n";
                 }
 
                 i++;

@@ -118,5 +118,17 @@ namespace Prop_plus.Tests
 
             Assert.Same(solid, Utils.GetSolid(column));
         }
+
+        [Fact]
+        public void SearchBoxIsPaddedByOneFootOnEverySide()
+        {
+            Solid slab = Utils.GetSolid(MakeSlab(new Floor(), BuiltInCategory.OST_Floors));
+
+            BoundingBoxXYZ box = UtilsFindIntersections.solidBoundingBox(slab).GetBoundingBox();
+
+            Assert.Equal(-1, box.Min.Z, 6);
+            Assert.Equal(0.3 * M + 1, box.Max.Z, 6);
+            Assert.Equal(5 * M + 1, box.Max.X, 6);
+        }
     }
 }

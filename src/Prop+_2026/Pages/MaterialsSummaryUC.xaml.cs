@@ -24,7 +24,7 @@ namespace Prop_plus
 
                 if (founded == null)
                 {
-                    infoMaterials.Add(material);
+                    infoMaterials.Add(new InfoMaterial(material.name, material.surface, material.volume, material.painted));
                 }
                 else
                 {

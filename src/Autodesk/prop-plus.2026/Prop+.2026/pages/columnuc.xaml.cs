@@ -86,12 +86,12 @@ namespace Prop_plus
                 this.valuesContainer.Children.Add(textBlock2);
 
                 string[] splitted = entry.Value != null ? entry.Value.Split(' ') : [""];
-                if (splitted.Length > 1)
+                if (splitted.Length == 2)
                 {
                     this.asText += $"{Utils.Up(I18N.t(entry.Key))}\t{splitted[0]}\t{splitted[1]}\n";
                 } else
                 {
-                    this.asText += $"{Utils.Up(I18N.t(entry.Key))}\t{splitted[0]}\n";
+                    this.asText += $"{Utils.Up(I18N.t(entry.Key))}\t{string.Join(" ", splitted)}\n";
                 }
                 
                 i++;
