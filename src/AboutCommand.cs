@@ -15,11 +15,10 @@ namespace Prop_plus
             UIApplication uiapp = commandData.Application;
             UIDocument uidoc = uiapp.ActiveUIDocument;
             Document doc = uidoc.Document;
-            var dockablePane = DockablePaneProvider.m_dockableWindow;
-            if(dockablePane != null) 
+            var dockableWindow = DockablePaneProvider.m_dockableWindow;
+            if(dockableWindow != null) 
             {
-                var aboutUC = new AboutUC();
-                dockablePane.SetContent(ContentType.About, null);
+                dockableWindow.SetContent(ContentType.About, null);
             }
             
             

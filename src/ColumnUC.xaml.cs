@@ -68,7 +68,6 @@ namespace Prop_plus
                 {
                     Hyperlink link = new Hyperlink();
                     link.Inlines.Add(entry.Value);
-                    long.TryParse(entry.Value, out long id);
                     link.Click += (sender, e) => uidoc.Selection.SetElementIds(new List<ElementId>
                     {
                         new ElementId(long.Parse(entry.Value))

@@ -8,12 +8,11 @@ namespace Prop_plus
         public static MainWindow m_dockableWindow = new MainWindow();
         public DockablePaneProvider(UIControlledApplication uicapp)
         {
-            MainWindow dockableWindow = m_dockableWindow;
             DockablePaneId panelId = new DockablePaneId(Settings.PANE_ID);
             try
             {
-                uicapp.RegisterDockablePane(panelId, Settings.APP_NAME, dockableWindow);
-                dockableWindow.Visibility = System.Windows.Visibility.Visible;
+                uicapp.RegisterDockablePane(panelId, Settings.APP_NAME, m_dockableWindow);
+                m_dockableWindow.Visibility = System.Windows.Visibility.Visible;
             }
             catch (System.Exception ex)
             {

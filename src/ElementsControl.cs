@@ -53,17 +53,10 @@ namespace Prop_plus
             foreach (ElementId id in idsElementSelected)
             {
                 Element element = doc.GetElement(id);
-                bool isShown = false;
 
                 DockablePaneId panelId = new DockablePaneId(Settings.PANE_ID);
-                DockablePane dockablePaneShown = uiapp.GetDockablePane(panelId);
-                if (dockablePaneShown.IsShown())
-                {
-                    isShown = true;
-                } else
-                {
-                    isShown = false;
-                }
+                DockablePane dockablePane = uiapp.GetDockablePane(panelId);
+                bool isShown = dockablePane.IsShown();
 
                 if (element.Category != null && isShown)
                 {

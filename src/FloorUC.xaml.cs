@@ -99,8 +99,6 @@ namespace Prop_plus
                 {
                     Hyperlink run = new Hyperlink();
                     run.Inlines.Add(entry.Value);
-                    long idLong;
-                    long.TryParse(entry.Value, out idLong);
                     run.Click += (sender, e) =>
                     {
                         uidoc.Selection.SetElementIds(

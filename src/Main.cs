@@ -24,7 +24,7 @@ namespace Prop_plus
             Ribbon ribbon = new Ribbon(application);
             ribbon.CreateRibbon();
 
-            DockablePaneProvider dockableProvider = new DockablePaneProvider(application);
+            new DockablePaneProvider(application);
 
             application.SelectionChanged += new EventHandler<SelectionChangedEventArgs>(ElementsControl.ElementsSelection);
            

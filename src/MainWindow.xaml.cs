@@ -27,7 +27,7 @@ namespace Prop_plus
         }
         
 
-        public void SetContent(ContentType contentType, Dictionary<string, List<UserControl>>? elements)
+        public void SetContent(ContentType contentType, Dictionary<string, List<UserControl>> elements)
         {
             container.Children.Clear();
             
@@ -54,7 +54,7 @@ namespace Prop_plus
 
         public void SetupDockablePane( DockablePaneProviderData data)
         {
-            data.FrameworkElement = this as System.Windows.FrameworkElement;
+            data.FrameworkElement = this;
             data.InitialState = new Autodesk.Revit.UI.DockablePaneState
             {
                 DockPosition = DockPosition.Right

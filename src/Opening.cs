@@ -15,7 +15,7 @@ namespace Prop_plus
         {
             List<CurveLoop> curveLoops = new List<CurveLoop>();
             curveLoops.Add(curveLoop);
-            this.area = ExporterIFCUtils.ComputeAreaOfCurveLoops((IList<CurveLoop>)curveLoops);
+            this.area = ExporterIFCUtils.ComputeAreaOfCurveLoops(curveLoops);
             this.perimeter = curveLoop.GetExactLength();
             this.elementId = el.Id.ToString();
 

@@ -10,7 +10,7 @@ namespace Prop_plus
 
         public Ribbon(UIControlledApplication application)
         {
-            this.application = application as UIControlledApplication;
+            this.application = application;
         }
 
         public void CreateRibbon()

@@ -119,7 +119,6 @@ namespace Prop_plus
                 {
                     Hyperlink hyperlink = new Hyperlink();
                     hyperlink.Inlines.Add(entry.Value);
-                    bool valid = long.TryParse(entry.Value, out long _);
                     hyperlink.Click += (sender, e) =>
                     {
                         uidoc.Selection.SetElementIds(new List<ElementId> { new ElementId(long.Parse(entry.Value)) });

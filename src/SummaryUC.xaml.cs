@@ -16,7 +16,7 @@ namespace Prop_plus
         InitializeComponent();
         int line = 0;
         table.Background = UIThemeManager.CurrentTheme == UITheme.Dark? Settings.SummaryBackgroundDark : Settings.SummaryBackgroundLight;
-        title.Text = Prop_plus.Utils.Up(I18N.t("summary")) ?? "";
+        title.Text = Prop_plus.Utils.Up(I18N.t("summary"));
         title.Background = UIThemeManager.CurrentTheme == UITheme.Dark ? Settings.HeaderBackgroundDark : Settings.HeaderBackgroundLight;
         paperclipButton.ApplyTemplate();
         if (paperclipButton.Template.FindName("buttonIcone", paperclipButton) is System.Windows.Controls.Image img)
@@ -153,8 +153,7 @@ namespace Prop_plus
         {
             if (name.Key.StartsWith(prefix + "_"))
             {
-                string key = name.Key;
-                values[key] = name.Value;
+                values[name.Key] = name.Value;
             }
         }
         if (values.Count == 0)

@@ -112,8 +112,6 @@ namespace Prop_plus
                 {
                     Hyperlink link = new Hyperlink();
                     link.Inlines.Add(entry.Value);
-                    long elementId = 0;
-                    long.TryParse(entry.Value, out elementId);
                     link.Click += (object sender, RoutedEventArgs e) =>
                     {
                         uidoc.Selection.SetElementIds(new List<ElementId>() { new ElementId(long.Parse(entry.Value)) });
