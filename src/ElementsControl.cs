@@ -29,7 +29,7 @@ namespace Prop_plus
             uiapp = sender as UIApplication;
 
             // Retrieve saved element categories
-            List<string> catsStoraged = Persistence.GetValues()["CATS"].Split(",").ToList();
+            List<string> storedCategories = Persistence.GetValues()["CATS"].Split(",").ToList();
 
             values.Clear();
             materials.Clear();
@@ -62,7 +62,7 @@ namespace Prop_plus
                 {
                     if (
                         element.Category.Id.CompareTo(new ElementId(BuiltInCategory.OST_Walls)) == 0
-                        && catsStoraged.Contains("walls")
+                        && storedCategories.Contains("walls")
                     )
                     {
                         if (element is Wall wall)
@@ -78,7 +78,7 @@ namespace Prop_plus
                     }
                     else if (
                         element.Category.Id.CompareTo(new ElementId(BuiltInCategory.OST_Floors)) == 0
-                        && catsStoraged.Contains("floors")
+                        && storedCategories.Contains("floors")
                     )
                     {
                         if (element is Floor floor)
@@ -94,7 +94,7 @@ namespace Prop_plus
                     }
                     else if (
                         element.Category.Id.CompareTo(new ElementId(BuiltInCategory.OST_StructuralColumns)) == 0
-                        && catsStoraged.Contains("columns")
+                        && storedCategories.Contains("columns")
                     )
                     {
                         controls["columns"].Add(new ColumnUC(element as FamilyInstance, columnCount));
@@ -102,7 +102,7 @@ namespace Prop_plus
                     }
                     else if (
                         element.Category.Id.CompareTo(new ElementId(BuiltInCategory.OST_StructuralFoundation)) == 0
-                        && catsStoraged.Contains("foundations")
+                        && storedCategories.Contains("foundations")
                     )
                     {
                         controls["foundations"].Add(new FoundationUC(element, foundationCount));
@@ -110,7 +110,7 @@ namespace Prop_plus
                     }
                     else if (
                         element.Category.Id.CompareTo(new ElementId(BuiltInCategory.OST_Stairs)) == 0
-                        && catsStoraged.Contains("stairs")
+                        && storedCategories.Contains("stairs")
                     )
                     {
                         if (element is Stairs stair)
@@ -126,7 +126,7 @@ namespace Prop_plus
                     }
                     else if (
                         element.Category.Id.CompareTo(new ElementId(BuiltInCategory.OST_GenericModel)) == 0
-                        && catsStoraged.Contains("generic_models")
+                        && storedCategories.Contains("generic_models")
                     )
                     {
                         controls["genericModels"].Add(new GenericModelUC(element, genericModelCount));

@@ -21,11 +21,11 @@ namespace Prop_plus
             UIDocument uidoc = uiapp.ActiveUIDocument;
             List<Opening> smallOpenings = new List<Opening>();
             List<Opening> bigOpenings = new List<Opening>();
-            double bigOpeningsPerimeterSum = 0;
-            double smallOpeningsPerimeterSum = 0;
+            double bigOpeningsVerticalSurface = 0;
+            double smallOpeningsVerticalSurface = 0;
             int numberOfBigOpenings = 0;
             int numberOfSmallOpenings = 0;
-            double height = floor.get_Parameter(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM).AsDouble();
+            double thickness = floor.get_Parameter(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM).AsDouble();
 
             UtilsFindOpenings utilsFindOpenings = new UtilsFindOpenings(floor.Document);
             List<Opening> openings = utilsFindOpenings.GetOpenings(floor);
@@ -34,12 +34,12 @@ namespace Prop_plus
                 if (Utils.ToM2(o.area) > 2)
                 {
                     bigOpenings.Add(o);
-                    bigOpeningsPerimeterSum += o.perimeter * height;
+                    bigOpeningsVerticalSurface += o.perimeter * thickness;
                 }
                 else
                 {
                     smallOpenings.Add(o);
-                    smallOpeningsPerimeterSum += o.perimeter * height;
+                    smallOpeningsVerticalSurface += o.perimeter * thickness;
                 }
             }
             numberOfBigOpenings = bigOpenings.Count;
@@ -52,9 +52,9 @@ namespace Prop_plus
             values["volume"] = Utils.ToM3(floor.get_Parameter(BuiltInParameter.HOST_VOLUME_COMPUTED).AsDouble()).ToString("0.000 m3");
             values["vertical_surfaces_area"] = GetVerticalSurface(floor).ToString("0.000 m2");
             values["number_of_openings_lt_2m2"] = numberOfSmallOpenings.ToString("0");
-            values["vertical_surfaces_lt_2m2_area"] = Utils.ToM2(smallOpeningsPerimeterSum).ToString("0.000 m2");
+            values["vertical_surfaces_lt_2m2_area"] = Utils.ToM2(smallOpeningsVerticalSurface).ToString("0.000 m2");
             values["number_of_openings_gt_2m2"] = numberOfBigOpenings.ToString("0");
-            values["vertical_surfaces_gt_2m2_area"] = Utils.ToM2(bigOpeningsPerimeterSum).ToString("0.000 m2");
+            values["vertical_surfaces_gt_2m2_area"] = Utils.ToM2(bigOpeningsVerticalSurface).ToString("0.000 m2");
             values["comment"] = floor.get_Parameter(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).AsValueString();
             values["identifiant"] = floor.get_Parameter(BuiltInParameter.ALL_MODEL_MARK).AsValueString();
 
@@ -97,16 +97,16 @@ namespace Prop_plus
                 TextBlock secondColValue = new TextBlock();
                 if (entry.Key == "id")
                 {
-                    Hyperlink run = new Hyperlink();
-                    run.Inlines.Add(entry.Value);
-                    run.Click += (sender, e) =>
+                    Hyperlink link = new Hyperlink();
+                    link.Inlines.Add(entry.Value);
+                    link.Click += (sender, e) =>
                     {
                         uidoc.Selection.SetElementIds(
                             new List<ElementId>() { new ElementId(long.Parse(entry.Value)) }
                         );
                     };
-                    run.Foreground = Settings.Link;
-                    secondColValue.Inlines.Add(run);
+                    link.Foreground = Settings.Link;
+                    secondColValue.Inlines.Add(link);
                 }
                 else
                 {

@@ -23,13 +23,13 @@ namespace Prop_plus
 
         public WallUC(Wall wall, int index)
         {
-            Autodesk.Revit.UI.UIApplication m_revit = ElementsControl.uiapp;
-            Autodesk.Revit.UI.UIDocument uidoc = m_revit.ActiveUIDocument;
+            Autodesk.Revit.UI.UIApplication uiapp = ElementsControl.uiapp;
+            Autodesk.Revit.UI.UIDocument uidoc = uiapp.ActiveUIDocument;
 
             List<Opening> smallOpenings = new List<Opening>();
             List<Opening> largeOpenings = new List<Opening>();
-            double largeOpeningsPerimeter = 0;
-            double smallOpeningsPerimeter = 0;
+            double largeOpeningsSurface = 0;
+            double smallOpeningsSurface = 0;
             int largeOpeningsNumber = 0;
             int smallOpeningsNumber = 0;
             double thickness = wall.WallType.get_Parameter(BuiltInParameter.WALL_ATTR_WIDTH_PARAM).AsDouble();
@@ -39,12 +39,12 @@ namespace Prop_plus
                 if (Utils.ToM2(opening.area) > 2)
                 {
                     largeOpenings.Add(opening);
-                    largeOpeningsPerimeter += opening.perimeter * thickness;
+                    largeOpeningsSurface += opening.perimeter * thickness;
                 }
                 else
                 {
                     smallOpenings.Add(opening);
-                    smallOpeningsPerimeter += opening.perimeter * thickness;
+                    smallOpeningsSurface += opening.perimeter * thickness;
                 }
             }
 
@@ -58,9 +58,9 @@ namespace Prop_plus
             values["real_height"] = Utils.ToM(GetRealHeight(wall)).ToString("0.000 m");
             values["length"] = Utils.ToM(wall.get_Parameter(BuiltInParameter.CURVE_ELEM_LENGTH).AsDouble()).ToString("0.000 m");
             values["number_of_openings_lt_2m2"] = smallOpeningsNumber.ToString("0");
-            values["opening_surfaces_lt_2m2_area"] = Utils.ToM2(smallOpeningsPerimeter).ToString("0.000 m2");
+            values["opening_surfaces_lt_2m2_area"] = Utils.ToM2(smallOpeningsSurface).ToString("0.000 m2");
             values["number_of_openings_gt_2m2"] = largeOpeningsNumber.ToString("0");
-            values["opening_surfaces_gt_2m2_area"] = Utils.ToM2(largeOpeningsPerimeter).ToString("0.000 m2");
+            values["opening_surfaces_gt_2m2_area"] = Utils.ToM2(largeOpeningsSurface).ToString("0.000 m2");
             values["comment"] = wall.get_Parameter(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).AsValueString();
             values["identifiant"] = wall.get_Parameter(BuiltInParameter.ALL_MODEL_MARK).AsValueString();
 
@@ -127,14 +127,14 @@ namespace Prop_plus
                 Grid.SetColumn(valueTextBlock, 1);
                 valuesContainer.Children.Add(valueTextBlock);
 
-                string[] values = entry.Value != null ? entry.Value.Split(' ') : [""];
-                if (values.Length == 2)
+                string[] parts = entry.Value != null ? entry.Value.Split(' ') : [""];
+                if (parts.Length == 2)
                 {
-                    asText += $"{Utils.Up(I18N.t(entry.Key))}\t{values[0]}\t{values[1]}\n";
+                    asText += $"{Utils.Up(I18N.t(entry.Key))}\t{parts[0]}\t{parts[1]}\n";
                 }
                 else
                 {
-                    asText += $"{Utils.Up(I18N.t(entry.Key))}\t{string.Join(" ", values)}\n";
+                    asText += $"{Utils.Up(I18N.t(entry.Key))}\t{string.Join(" ", parts)}\n";
                 }
 
                 i++;
