@@ -30,9 +30,9 @@ namespace Prop_plus
             this.contactText.Text = Settings.AUTHOR_URL;
         }
 
-        private string GetPath(string directoryPath, string realtiveFilePath)
+        private string GetPath(string directoryPath, string relativeFilePath)
         {
-            return Path.Combine(Environment.CurrentDirectory, directoryPath, realtiveFilePath);
+            return Path.Combine(Environment.CurrentDirectory, directoryPath, relativeFilePath);
         }
     }
 }

@@ -58,12 +58,12 @@ namespace Prop_plus
                 rowDefinition.Height = new GridLength(20);
                 this.valuesContainer.RowDefinitions.Add(rowDefinition);
                 
-                TextBlock textblock1 = new TextBlock();
-                textblock1.Text = Utils.Up(I18N.t(entry.Key));
-                System.Windows.Controls.Grid.SetRow(textblock1, i);
-                this.valuesContainer.Children.Add(textblock1);
+                TextBlock keyTextBlock = new TextBlock();
+                keyTextBlock.Text = Utils.Up(I18N.t(entry.Key));
+                System.Windows.Controls.Grid.SetRow(keyTextBlock, i);
+                this.valuesContainer.Children.Add(keyTextBlock);
                 
-                TextBlock textBlock2 = new TextBlock();
+                TextBlock valueTextBlock = new TextBlock();
                 if (entry.Key == "id")
                 {
                     Hyperlink link = new Hyperlink();
@@ -73,16 +73,16 @@ namespace Prop_plus
                         new ElementId(long.Parse(entry.Value))
                     });
                     link.Foreground = Settings.Link;
-                    textBlock2.Inlines.Add(link);
+                    valueTextBlock.Inlines.Add(link);
                 }
                 else
                 {
-                    textBlock2.Text = entry.Value;
+                    valueTextBlock.Text = entry.Value;
                 }
 
-                System.Windows.Controls.Grid.SetRow(textBlock2, i);
-                System.Windows.Controls.Grid.SetColumn(textBlock2, 1);
-                this.valuesContainer.Children.Add(textBlock2);
+                System.Windows.Controls.Grid.SetRow(valueTextBlock, i);
+                System.Windows.Controls.Grid.SetColumn(valueTextBlock, 1);
+                this.valuesContainer.Children.Add(valueTextBlock);
 
                 string[] splitted = entry.Value != null ? entry.Value.Split(' ') : [""];
                 if (splitted.Length == 2)
@@ -96,9 +96,9 @@ namespace Prop_plus
                 i++;
             }
 
-            RowDefinition rowDefinition2 = new RowDefinition();
-            rowDefinition2.Height = GridLength.Auto;
-            this.valuesContainer.RowDefinitions.Add(rowDefinition2);
+            RowDefinition materialRow = new RowDefinition();
+            materialRow.Height = GridLength.Auto;
+            this.valuesContainer.RowDefinitions.Add(materialRow);
             MaterialUC materialUC = new MaterialUC(column);
             System.Windows.Controls.Grid.SetRow(materialUC, i+1);
             System.Windows.Controls.Grid.SetColumnSpan(materialUC, 2);

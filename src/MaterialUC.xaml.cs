@@ -51,33 +51,33 @@ namespace Prop_plus
             var name = new Border();
             Grid.SetRow(name, rIndex);
             Grid.SetColumn(name, 0);
-            var w1 = new TextBlock();
-            w1.Text = Utils.Up(I18N.t("name"));
+            var nameHeader = new TextBlock();
+            nameHeader.Text = Utils.Up(I18N.t("name"));
             name.Background = Autodesk.Revit.UI.UIThemeManager.CurrentTheme == Autodesk.Revit.UI.UITheme.Dark
                 ? Settings.HeaderBackgroundDark : Settings.HeaderBackgroundLight;
-            name.Child = w1;
+            name.Child = nameHeader;
             this.table.Children.Add(name);
 
             var surface = new Border();
             Grid.SetRow(surface, rIndex);
             Grid.SetColumn(surface, 1);
-            var w2 = new TextBlock();
-            w2.Text = Utils.Up(I18N.t("area")) + " [m2]";
-            w2.TextAlignment = System.Windows.TextAlignment.Right;
+            var surfaceHeader = new TextBlock();
+            surfaceHeader.Text = Utils.Up(I18N.t("area")) + " [m2]";
+            surfaceHeader.TextAlignment = System.Windows.TextAlignment.Right;
             surface.Background = Autodesk.Revit.UI.UIThemeManager.CurrentTheme == Autodesk.Revit.UI.UITheme.Dark
                 ? Settings.HeaderBackgroundDark : Settings.HeaderBackgroundLight;
-            surface.Child = w2;
+            surface.Child = surfaceHeader;
             this.table.Children.Add(surface);
 
             var volume = new Border();
             Grid.SetRow(volume, rIndex);
             Grid.SetColumn(volume, 2);
-            var w3 = new TextBlock();
-            w3.Text = Utils.Up(I18N.t("volume")) + " [m3]";
-            w3.TextAlignment = System.Windows.TextAlignment.Right;
+            var volumeHeader = new TextBlock();
+            volumeHeader.Text = Utils.Up(I18N.t("volume")) + " [m3]";
+            volumeHeader.TextAlignment = System.Windows.TextAlignment.Right;
             volume.Background = Autodesk.Revit.UI.UIThemeManager.CurrentTheme == Autodesk.Revit.UI.UITheme.Dark
                 ? Settings.HeaderBackgroundDark : Settings.HeaderBackgroundLight;
-            volume.Child = w3;
+            volume.Child = volumeHeader;
             this.table.Children.Add(volume);
 
             var painted = new TextBlock();
@@ -105,15 +105,15 @@ namespace Prop_plus
                 bName.Child = tName;
                 this.table.Children.Add(bName);
 
-                //Ss
-                var bSs = new Border();
-                Grid.SetRow(bSs, rIndex);
-                Grid.SetColumn(bSs, 1);
-                var tSs = new TextBlock();
-                tSs.Text = info.surface.ToString("0.000");
-                tSs.TextAlignment = System.Windows.TextAlignment.Right;
-                bSs.Child = tSs;
-                this.table.Children.Add(bSs);
+                //Surface
+                var bSurface = new Border();
+                Grid.SetRow(bSurface, rIndex);
+                Grid.SetColumn(bSurface, 1);
+                var tSurface = new TextBlock();
+                tSurface.Text = info.surface.ToString("0.000");
+                tSurface.TextAlignment = System.Windows.TextAlignment.Right;
+                bSurface.Child = tSurface;
+                this.table.Children.Add(bSurface);
 
                 //V
                 var bVol = new Border();
@@ -137,8 +137,8 @@ namespace Prop_plus
                 }
                 ElementsControl.materials.Add(info);
 
-                string p2 = info.painted ? "X" : "";
-                asText += $"{info.name}\t{info.surface}\t{info.volume}\t{p2}\n";
+                string paintedMark = info.painted ? "X" : "";
+                asText += $"{info.name}\t{info.surface}\t{info.volume}\t{paintedMark}\n";
 
                 rIndex++;
             }

@@ -33,10 +33,10 @@ namespace Prop_plus
             ICollection<ElementId> runs = stair.GetStairsRuns();
             ICollection<ElementId> landings = stair.GetStairsLandings();
 
-            double vv = 0;
-            double aa = 0;
-            double vvLandings = 0;
-            double aaLandings = 0;
+            double runsVolume = 0;
+            double runsArea = 0;
+            double landingsVolume = 0;
+            double landingsArea = 0;
             foreach (ElementId id in runs)
             {
                 StairsRun run = doc.GetElement(id) as StairsRun;
@@ -45,12 +45,12 @@ namespace Prop_plus
                 info.comment = run.get_Parameter(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).AsValueString();
                 info.identifiant = run.get_Parameter(BuiltInParameter.UNIFORMAT_CODE).AsValueString();
                 double v = Utils.GetSolid(run).Volume;
-                vv += v;
+                runsVolume += v;
                 info.volume = v;
                 List<CurveLoop> loops = new List<CurveLoop>();
                 loops.Add(run.GetFootprintBoundary());
                 double a = ExporterIFCUtils.ComputeAreaOfCurveLoops(loops);
-                aa += a;
+                runsArea += a;
                 info.footprint = a;
                 runInfos.Add(info);
             }
@@ -62,30 +62,30 @@ namespace Prop_plus
                 info.comment = landing.get_Parameter(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).AsValueString();
                 info.identifiant = landing.get_Parameter(BuiltInParameter.UNIFORMAT_CODE).AsValueString();
                 double v = Utils.GetSolid(landing).Volume;
-                vvLandings += v;
+                landingsVolume += v;
                 info.volume = v;
                 List<CurveLoop> loops = new List<CurveLoop>();
                 loops.Add(landing.GetFootprintBoundary());
                 double a = ExporterIFCUtils.ComputeAreaOfCurveLoops(loops);
-                aaLandings += a;
+                landingsArea += a;
                 info.footprint = a;
                 landingInfos.Add(info);
             }
 
             values["id"] = stair.Id.ToString();
             values["height"] = Prop_plus.Utils.ToM(stair.Height).ToString("0.000 m");
-            values["runs_area"] = Prop_plus.Utils.ToM2(aa).ToString("0.000 m2");
-            values["runs_volume"] = Prop_plus.Utils.ToM3(vv).ToString("0.000 m3");
-            values["landings_area"] = Prop_plus.Utils.ToM2(aaLandings).ToString("0.000 m2");
-            values["landings_volume"] = Prop_plus.Utils.ToM3(vvLandings).ToString("0.000 m3");
+            values["runs_area"] = Prop_plus.Utils.ToM2(runsArea).ToString("0.000 m2");
+            values["runs_volume"] = Prop_plus.Utils.ToM3(runsVolume).ToString("0.000 m3");
+            values["landings_area"] = Prop_plus.Utils.ToM2(landingsArea).ToString("0.000 m2");
+            values["landings_volume"] = Prop_plus.Utils.ToM3(landingsVolume).ToString("0.000 m3");
             values["comment"] = stair.get_Parameter(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS).AsValueString();
             values["identifiant"] = stair.get_Parameter(BuiltInParameter.UNIFORMAT_CODE).AsValueString();
 
             ElementsControl.AddValue("stair_count", 1);
-            ElementsControl.AddValue("stair_total_runs_area", aa);
-            ElementsControl.AddValue("stair_total_runs_volume", vv);
-            ElementsControl.AddValue("stair_total_landings_area", aaLandings);
-            ElementsControl.AddValue("stair_total_landings_volume", vvLandings);
+            ElementsControl.AddValue("stair_total_runs_area", runsArea);
+            ElementsControl.AddValue("stair_total_runs_volume", runsVolume);
+            ElementsControl.AddValue("stair_total_landings_area", landingsArea);
+            ElementsControl.AddValue("stair_total_landings_volume", landingsVolume);
             InitializeComponent();
             title.Text = Utils.Up(I18N.t("stair")) + " #" + (index + 1);
             title.Background = UIThemeManager.CurrentTheme == UITheme.Dark ? Settings.HeaderBackgroundDark : Settings.HeaderBackgroundLight;
@@ -110,11 +110,11 @@ namespace Prop_plus
                 RowDefinition row = new RowDefinition();
                 row.Height = new GridLength(20);
                 valuesContainer.RowDefinitions.Add(row);
-                TextBlock block = new TextBlock();
-                block.Text = Utils.Up(I18N.t(entry.Key));
-                Grid.SetRow(block, line);
-                valuesContainer.Children.Add(block);
-                TextBlock block2 = new TextBlock();
+                TextBlock keyBlock = new TextBlock();
+                keyBlock.Text = Utils.Up(I18N.t(entry.Key));
+                Grid.SetRow(keyBlock, line);
+                valuesContainer.Children.Add(keyBlock);
+                TextBlock valueBlock = new TextBlock();
                 if (entry.Key == "id")
                 {
                     Hyperlink hyperlink = new Hyperlink();
@@ -124,15 +124,15 @@ namespace Prop_plus
                         uidoc.Selection.SetElementIds(new List<ElementId> { new ElementId(long.Parse(entry.Value)) });
                     };
                     hyperlink.Foreground = Settings.Link;
-                    block2.Inlines.Add(hyperlink);
+                    valueBlock.Inlines.Add(hyperlink);
                 }
                 else
                 {
-                    block2.Text = entry.Value;
+                    valueBlock.Text = entry.Value;
                 }
-                Grid.SetRow(block2, line);
-                Grid.SetColumn(block2, 1);
-                valuesContainer.Children.Add(block2);
+                Grid.SetRow(valueBlock, line);
+                Grid.SetColumn(valueBlock, 1);
+                valuesContainer.Children.Add(valueBlock);
 
                 
                 string[] parts = entry.Value != null ? entry.Value.Split(' ') : new string[] {""};

@@ -57,15 +57,15 @@ namespace Prop_plus
             }
             if (cats.Contains("foundations") && ElementsControl.values.ContainsKey("foundation_count"))
             {
-                Dictionary<string,double> values = GetValues("raft");
+                Dictionary<string,double> raftValues = GetValues("raft");
                 AddTitle("rafts", line);
-                line = AddKeyValues(values, line);
-                Dictionary<string,double> values2 = GetValues("wallfoundation");
+                line = AddKeyValues(raftValues, line);
+                Dictionary<string,double> wallFoundationValues = GetValues("wallfoundation");
                 AddTitle("wall_foundations", line);
-                line = AddKeyValues(values2, line);
-                Dictionary<string,double> values3 = GetValues("columnfoundation");
+                line = AddKeyValues(wallFoundationValues, line);
+                Dictionary<string,double> columnFoundationValues = GetValues("columnfoundation");
                 AddTitle("column_foundations", line);
-                line = AddKeyValues(values3, line);
+                line = AddKeyValues(columnFoundationValues, line);
             }
             if (cats.Contains("stairs") && ElementsControl.values.ContainsKey("stair_count"))
             {
@@ -110,23 +110,23 @@ namespace Prop_plus
     private int AddKeyValues(Dictionary<string,double> values, int firstLine)
     {
         int line = firstLine;
-        foreach (var name in values)
+        foreach (var entry in values)
         {
             RowDefinition row = new RowDefinition();
             table.RowDefinitions.Add(row);
-            TextBlock block = new TextBlock();
-            block.Text = Prop_plus.Utils.Up(I18N.t(name.Key));
-            Grid.SetRow(block, line);
-            Grid.SetColumn(block, 1);
-            table.Children.Add(block);
-            TextBlock block2 = new TextBlock();
-            block2.Text = string.Join(" ", FormatValue(name));
-            Grid.SetRow(block2, line);
-            Grid.SetColumn(block2, 2);
-            table.Children.Add(block2);
-            string[] parts = FormatValue(name);
+            TextBlock keyBlock = new TextBlock();
+            keyBlock.Text = Prop_plus.Utils.Up(I18N.t(entry.Key));
+            Grid.SetRow(keyBlock, line);
+            Grid.SetColumn(keyBlock, 1);
+            table.Children.Add(keyBlock);
+            TextBlock valueBlock = new TextBlock();
+            valueBlock.Text = string.Join(" ", FormatValue(entry));
+            Grid.SetRow(valueBlock, line);
+            Grid.SetColumn(valueBlock, 2);
+            table.Children.Add(valueBlock);
+            string[] parts = FormatValue(entry);
         
-            summaryAsText += $"\t{Utils.Up(I18N.t(name.Key))}\t{parts[0]}\t{parts[1]}\n";
+            summaryAsText += $"\t{Utils.Up(I18N.t(entry.Key))}\t{parts[0]}\t{parts[1]}\n";
             
             line++;
         }
@@ -149,11 +149,11 @@ namespace Prop_plus
     private Dictionary<string, double> GetValues(string prefix)
     {
         Dictionary<string, double> values = new Dictionary<string, double>();
-        foreach (var name in ElementsControl.values)
+        foreach (var entry in ElementsControl.values)
         {
-            if (name.Key.StartsWith(prefix + "_"))
+            if (entry.Key.StartsWith(prefix + "_"))
             {
-                values[name.Key] = name.Value;
+                values[entry.Key] = entry.Value;
             }
         }
         if (values.Count == 0)

@@ -5,9 +5,9 @@ namespace Prop_plus
 {
     public static class Utils
     {
-        public static string GetPath(string realtiveFilePath )
+        public static string GetPath(string relativeFilePath )
         {
-            return Path.Combine(System.Environment.CurrentDirectory, Settings.APP_DIRECTORY, realtiveFilePath);
+            return Path.Combine(System.Environment.CurrentDirectory, Settings.APP_DIRECTORY, relativeFilePath);
         }
         
         public static string Up(string text)
@@ -66,10 +66,10 @@ namespace Prop_plus
                         {
                             foreach (GeometryObject instGO in instGE)
                             {
-                                Solid solid2 = instGO as Solid;
-                                if (solid2 != null)
+                                Solid instSolid = instGO as Solid;
+                                if (instSolid != null)
                                 {
-                                    solid = solid2;
+                                    solid = instSolid;
                                 }
                             }
                         }

@@ -114,17 +114,17 @@ namespace Prop_plus
                                     XYZ point1 = face1.Evaluate(middlePoint);
                                     bool isCoplanar = false;
 
-                                    XYZ temp = point1 - point0;
+                                    XYZ offset = point1 - point0;
 
                                     //cas ou les faces sont strictement superposées (ex: contact mur plancher)
-                                    if (AreVectorsAligned(normal0, normal1) && temp.IsZeroLength() && AreFacesOverlapping(face0, face1))
+                                    if (AreVectorsAligned(normal0, normal1) && offset.IsZeroLength() && AreFacesOverlapping(face0, face1))
                                     {
                                         isCoplanar = true;
                                     }
                                     //3 faces d'un volume cube par exemple ont le même pt d'application du vecteur normal. Tester l'Angle est insuffisant.
                                     else if (AreVectorsAligned(normal0, normal1))
                                     {
-                                        double angle = System.Math.Round(temp.AngleTo(normal1), 4);
+                                        double angle = System.Math.Round(offset.AngleTo(normal1), 4);
 
                                         if (angle.Equals(System.Math.Round((System.Math.PI / 2), 4)) && AreFacesOverlapping(face0, face1))
                                         {
