@@ -188,7 +188,7 @@ namespace Autodesk.Revit.DB
         }
 
         public int Id { get; }
-        public double Area => ExporterAreas(loops);
+        public double Area => AreaOfLoops(loops);
         public XYZ ComputeNormal(UV point) => normal;
         public IList<CurveLoop> GetEdgesAsCurveLoops() => loops.ToList();
         public EdgeArrayArray EdgeLoops =>
@@ -207,7 +207,7 @@ namespace Autodesk.Revit.DB
         internal IEnumerable<XYZ> Points => loops.SelectMany(l => l.Select(c => c.GetEndPoint(0)));
         internal Face Moved(XYZ offset) => new Face(Id, normal, loops.Select(l => l.Moved(offset)));
 
-        internal static double ExporterAreas(IList<CurveLoop> loops) => loops[0].Area - loops.Skip(1).Sum(l => l.Area);
+        internal static double AreaOfLoops(IList<CurveLoop> loops) => loops[0].Area - loops.Skip(1).Sum(l => l.Area);
     }
 
     public class FaceArray : ReadOnlyCollection<Face>
@@ -297,6 +297,6 @@ namespace Autodesk.Revit.DB.IFC
     public static class ExporterIFCUtils
     {
         // The first loop's area less the others'
-        public static double ComputeAreaOfCurveLoops(IList<CurveLoop> curveLoops) => Face.ExporterAreas(curveLoops);
+        public static double ComputeAreaOfCurveLoops(IList<CurveLoop> curveLoops) => Face.AreaOfLoops(curveLoops);
     }
 }
