@@ -82,7 +82,10 @@ namespace Prop_plus
                 }
                 panel.AddItem(about);
             }
-            catch { }
+            catch (System.Exception ex)
+            {
+                TaskDialog.Show(Settings.APP_NAME, ex.Message);
+            }
         }
     }
 }

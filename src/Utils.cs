@@ -52,9 +52,9 @@ namespace Prop_plus
             foreach (GeometryObject gObj in ge)
             {
                 Solid sol = gObj as Solid;
-                if (sol != null)
+                if (sol != null && (solid == null || sol.Volume > 0))
                 {
-                    solid = sol;
+                    solid = solid == null || solid.Volume == 0 ? sol : BooleanOperationsUtils.ExecuteBooleanOperation(solid, sol, BooleanOperationsType.Union);
                 }
                 else
                 {
@@ -67,9 +67,9 @@ namespace Prop_plus
                             foreach (GeometryObject instGO in instGE)
                             {
                                 Solid instSolid = instGO as Solid;
-                                if (instSolid != null)
+                                if (instSolid != null && (solid == null || instSolid.Volume > 0))
                                 {
-                                    solid = instSolid;
+                                    solid = solid == null || solid.Volume == 0 ? instSolid : BooleanOperationsUtils.ExecuteBooleanOperation(solid, instSolid, BooleanOperationsType.Union);
                                 }
                             }
                         }

@@ -57,7 +57,7 @@ namespace Prop_plus
                     .WherePasses(new ElementIntersectsSolidFilter(boundingBox))
                     .ToList();
 
-                //Liste des elements dont le solid donne une Difference Boolean non nulle
+                //Liste des elements dont le solid donne une Difference Boolean non nulle ou impossible
                 List<Element> unJointedElements = new List<Element>();
 
                 // Pour chaque element de la collection. Vérifie les solids 2 à 2 par la méthode Boolean Difference
@@ -89,6 +89,7 @@ namespace Prop_plus
                             }
                             catch
                             {
+                                unJointedElements.Add(intersectingElement);
                             }
                         }
                     }
@@ -497,7 +498,7 @@ namespace Prop_plus
                         CurveLoop cl = new CurveLoop();
                         foreach (Edge e in edgeLoops[i])
                         {
-                            cl.Append(e.AsCurve());
+                            cl.Append(e.AsCurveFollowingFace(bottomFace.face));
                         }
 
                         if (cl.GetExactLength() > maxLength)

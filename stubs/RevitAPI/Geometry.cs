@@ -283,7 +283,7 @@ namespace Autodesk.Revit.DB
             new Solid(solid.Faces.Select(f => f.Moved(transform.Origin)).ToList());
     }
 
-    public enum BooleanOperationsType { Difference }
+    public enum BooleanOperationsType { Difference, Union }
 
     public static class BooleanOperationsUtils
     {

@@ -117,6 +117,11 @@ namespace Prop_plus.Tests
             column.SetGeometry(new GeometryInstance(solid));
 
             Assert.Same(solid, Utils.GetSolid(column));
+
+            // an empty solid after it is not the element's
+            Solid empty = GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { Elevation(0, 0, 1, 1) }, new XYZ(0, 1, 0), 0);
+            column.SetGeometry(new GeometryInstance(solid, empty));
+            Assert.Same(solid, Utils.GetSolid(column));
         }
 
         [Fact]
